@@ -29,7 +29,7 @@ namespace DummyPasswordGenerator.BasicImplementations
         public TextUserInterface(Settings settings, IShortCuts shortcuts)
         {
             if (settings == null) throw new ArgumentNullException("settings");
-            if (settings == null) throw new ArgumentNullException("shortcuts");
+            if (shortcuts == null) throw new ArgumentNullException("shortcuts");
             this.settings = settings;
             this.shortcuts = shortcuts;
         }
@@ -167,7 +167,7 @@ namespace DummyPasswordGenerator.BasicImplementations
             // Every password ends with a line break, so the last piece is empty and the count is
             // the number of passwords plus one. Each piece keeps the '\r' of the line break.
             string[] lLines = generator.newPasswords.Split('\n');
-            if (lLines.Count() > 1)
+            if (lLines.Count() > 2)
             {
                 Console.WriteLine("Newly generated passwords are: ");
             }
@@ -264,15 +264,15 @@ namespace DummyPasswordGenerator.BasicImplementations
 
             StaticMethods.TryConvertToBoolean("Avoid numeric characters?", args[2], out settings.useNumbChars);
 
-            StaticMethods.TryConvertToBoolean("Avoid upper case characters?", args[3], out settings.useLowerChars);
-            if (settings.useSpecChars || settings.useNumbChars || settings.useLowerChars)
+            StaticMethods.TryConvertToBoolean("Avoid upper case characters?", args[3], out settings.useUpperChars);
+            if (settings.useSpecChars || settings.useNumbChars || settings.useUpperChars)
             {
-                StaticMethods.TryConvertToBoolean("Avoid lower case characters?", args[4], out settings.useUpperChars);
+                StaticMethods.TryConvertToBoolean("Avoid lower case characters?", args[4], out settings.useLowerChars);
             }
             else
             {
                 // When the first three flags are all false, "1" is used in place of args[4].
-                StaticMethods.TryConvertToBoolean("Avoid lower case characters?", "1", out settings.useUpperChars);
+                StaticMethods.TryConvertToBoolean("Avoid lower case characters?", "1", out settings.useLowerChars);
             }
 
             Console.WriteLine("How many passwords generate at once: {0}", args[5]);
