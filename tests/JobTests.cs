@@ -148,8 +148,9 @@ namespace DummPasswordGenerator.Tests
                 Answer("n", "Avoid upper case characters?");
                 Answer("y", "Avoid lower case characters?");
                 Answer("n", "How many passwords generate at once:");
-                Answer("3 Enter", "Copy new password(s) to clipboard");
-                Answer("2", "Your choice would be");
+                Answer("24 Enter", "Copy new password(s) to clipboard");
+                // An arrow key gives '\0', which past the 22 shortcuts must be ignored like any other key.
+                Answer("Up 2", "Your choice would be");
                 Answer("1", "Copy new password(s) to clipboard", 2);
                 Answer("n", "Your choice would be", 2);
                 Answer("2", "Copy new password(s) to clipboard", 3);
@@ -168,10 +169,10 @@ namespace DummPasswordGenerator.Tests
                 Assert.Contains("Avoid special characters? [Y/N]: Y", lScreen);
                 Assert.Single(Regex.Matches(lScreen, "Avoid lower case characters"));
                 string[] lPasswords = Passwords(lScreen);
-                Assert.Equal(9, lPasswords.Length);
+                Assert.Equal(66, lPasswords.Length);
                 Assert.All(lPasswords, p => Assert.Matches("^[0-9a-z]{6}$", p));
-                Assert.Equal(lPasswords.Take(3), lPasswords.Skip(3).Take(3));
-                Assert.NotEqual(lPasswords.Take(3), lPasswords.Skip(6));
+                Assert.Equal(lPasswords.Take(22), lPasswords.Skip(22).Take(22));
+                Assert.NotEqual(lPasswords.Take(22), lPasswords.Skip(44));
                 Assert.Matches(@"Newly generated password is: [a-z]{4}\s", lScreen);
                 Assert.Contains("CLIP[" + lPasswords[1] + "]", lScreen);
             }

@@ -134,7 +134,8 @@ namespace DummyPasswordGenerator.BasicImplementations
                     if (possible[i] == ' ')
                     {
                         // After 22 passwords the shortcuts run out, and the later passwords get no
-                        // shortcut.
+                        // shortcut. The array is cut back so that Y and N follow the last shortcut.
+                        Array.Resize(ref possible, i + 2);
                         break;
                     }
                     Console.Write(Char.ToUpper(possible[i]) + "/");
@@ -231,7 +232,6 @@ namespace DummyPasswordGenerator.BasicImplementations
         {
             Console.ForegroundColor = COLOR_SETTINGS;
             Console.Write("------------------------------      SETTINGS      ------------------------------");
-            Console.Write("New password length: ");
             settings.length = NumericQuestion("New password length:", 1, Int32.MaxValue);
             settings.useSpecChars = !(YesNoQuestion("Avoid special characters?"));
             settings.useNumbChars = !(YesNoQuestion("Avoid numeric characters?"));
