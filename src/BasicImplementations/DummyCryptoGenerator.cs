@@ -95,13 +95,13 @@ namespace DummyPasswordGenerator.BasicImplementations
 
         /// <summary>
         /// Maps a 32-bit value onto 0..maxValue-1 in proportion. Example: a seed of
-        /// UInt32.MaxValue/2 with maxValue 10 gives round(5.0)=5, and UInt32.MaxValue gives 10,
+        /// UInt32.MaxValue/2 with maxValue 10 gives floor(4.99...)=4, and UInt32.MaxValue gives 10,
         /// which is clamped to 9.
         /// </summary>
         private int GetScaledValue(uint seed, int maxValue)
         {
             decimal d1 = (decimal)((decimal)seed / new Decimal(UInt32.MaxValue));
-            int value = (int)Math.Max(0, Math.Min(maxValue - 1, Math.Round((decimal)maxValue * d1)));
+            int value = (int)Math.Max(0, Math.Min(maxValue - 1, Math.Floor((decimal)maxValue * d1)));
             return value;
         }
 
@@ -149,6 +149,7 @@ namespace DummyPasswordGenerator.BasicImplementations
 
                 result.AppendLine();
             }
+            rngCsp.Dispose();
             newPasswords = result.ToString();
         }
     }

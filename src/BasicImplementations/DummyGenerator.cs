@@ -119,6 +119,7 @@ namespace DummyPasswordGenerator.BasicImplementations
                 }
                 result.AppendLine();
             }
+            rng.Dispose();
             newPasswords = result.ToString();
         }
 
