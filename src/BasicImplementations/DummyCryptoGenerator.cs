@@ -100,9 +100,8 @@ namespace DummyPasswordGenerator.BasicImplementations
         /// </summary>
         private int GetScaledValue(uint seed, int maxValue)
         {
-            decimal d1 = (decimal)((decimal)seed / new Decimal(UInt32.MaxValue));
-            int value = (int)Math.Max(0, Math.Min(maxValue - 1, Math.Floor((decimal)maxValue * d1)));
-            return value;
+            decimal fraction = seed / new Decimal(UInt32.MaxValue);
+            return (int)Math.Max(0, Math.Min(maxValue - 1, Math.Floor(maxValue * fraction)));
         }
 
         public void GenerateNewPasswords()

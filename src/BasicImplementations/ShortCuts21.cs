@@ -13,11 +13,11 @@ namespace DummyPasswordGenerator.BasicImplementations
         {
             if (arrayPosition < 9)
             {
-                return Convert.ToChar((int)'1' + arrayPosition);
+                return Convert.ToChar('1' + arrayPosition);
             }
             else if (arrayPosition < 22)
             {
-                return Convert.ToChar((int)'A' + arrayPosition - 9);
+                return Convert.ToChar('A' + arrayPosition - 9);
             }
             // A space marks a position that has no shortcut.
             return ' ';
@@ -37,7 +37,7 @@ namespace DummyPasswordGenerator.BasicImplementations
             else
             {
                 // 'A' maps to 9 and 'M' to 21. Letters after 'M' fall through to -1.
-                int lResult = Convert.ToInt16(char.ToUpper(shortCut)) - (int)'A' + 9;
+                int lResult = Convert.ToInt16(char.ToUpper(shortCut)) - 'A' + 9;
                 if (lResult < 22)
                 {
                     return lResult;
