@@ -201,20 +201,20 @@ namespace DummyPasswordGenerator.BasicImplementations
                 Console.WriteLine(lLines[i]);
             }
             Console.ForegroundColor = COLOR_NEW_PASSWORDS;
-            char mClipboardAnswer = ' ';
+            char lClipboardAnswer = ' ';
             // The question is skipped when the command line already chose to copy or to terminate.
             if (!settings.copyToClipboard && !settings.terminateAfterGeneration)
             {
-                mClipboardAnswer = AskClipboardQuestion(lLines.Count() - 1);
+                lClipboardAnswer = AskClipboardQuestion(lLines.Count() - 1);
             }
 
             if (settings.copyToClipboard 
                 || (!settings.terminateAfterGeneration
-                    && (mClipboardAnswer != 'n')))
+                    && (lClipboardAnswer != 'n')))
             {
                 // 'y' and ' ' both map to -1, which copies the whole text. A shortcut copies only
                 // that line.
-                int result = shortcuts.ShortCutToArrayPosition(mClipboardAnswer);
+                int result = shortcuts.ShortCutToArrayPosition(lClipboardAnswer);
                 Clipboard.Clear();
                 if (result == -1)
                 {

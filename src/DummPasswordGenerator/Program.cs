@@ -17,8 +17,8 @@ namespace DummPasswordGenerator
         [STAThread]
         public static void Main(string[] args)
         {
-            ConsoleColor mOldForegroundColor = Console.ForegroundColor;
-            ConsoleColor mOldBackgroundColor = Console.BackgroundColor;
+            ConsoleColor lOldForegroundColor = Console.ForegroundColor;
+            ConsoleColor lOldBackgroundColor = Console.BackgroundColor;
             try
             {
                 bool isMultimodeConfiguration = false;
@@ -75,7 +75,7 @@ namespace DummPasswordGenerator
                 // Answer 2 leaves the inner loop and generates again. Answer 3 also leaves the
                 // middle loop and asks for settings again. Answer 4 leaves all three loops.
                 // terminateAfterGeneration ends every loop after the first print.
-                do //mGenerator parameters  w h i l e
+                do //lGenerator parameters  w h i l e
                 {
                     if (!isMultimodeConfiguration)
                     {
@@ -111,8 +111,8 @@ namespace DummPasswordGenerator
             finally
             {
                 // Restores the colours that the interface changed.
-                Console.ForegroundColor = mOldForegroundColor;
-                Console.BackgroundColor = mOldBackgroundColor;
+                Console.ForegroundColor = lOldForegroundColor;
+                Console.BackgroundColor = lOldBackgroundColor;
             }
         }
     }
